@@ -69,10 +69,8 @@ public static class Program
     static void Stage(int stage)
     {
         new GameObject("GameManager").AddComponent<GameManager>();
-        GameObject sound = new GameObject("SoundManager");
-        sound.AddComponent<AudioSource>();
-        sound.AddComponent<SoundManager>();
-        GameObject floor = Place("Floor", 6.5f, -0.5f, stage == 1 ? "icefloor" : "floor");
+        Place("SoundManager", 0).AddComponent<SoundManager>();
+        GameObject floor = Place(stage == 1 ? "icefloor" : "floor", 6.5f, -0.5f);
         floor.layer = 8;
         floor.AddComponent<BoxCollider2D>().size = new Vector2(19, 1);
         Player player = Body("Player", 0).AddComponent<Player>();
@@ -85,8 +83,10 @@ public static class Program
         Enemy enemy = Body("Enemy", 5).AddComponent<Enemy>();
         enemy.EnemySpeed = 1.5f;
         enemy.NextMove = 1;
-        Trigger("Coin", 9, "coin");
-        Trigger("FinishFlag", 13, "Finish").AddComponent<FinishFlag>().player = player;
+        Place("coin", 9).AddComponent<BoxCollider2D>().isTrigger = true;
+        GameObject flag = Place("Finish", 13);
+        flag.AddComponent<BoxCollider2D>().isTrigger = true;
+        flag.AddComponent<FinishFlag>().player = player;
         Hud();
     }
 
@@ -97,28 +97,21 @@ public static class Program
         hud.AddComponent<timeAndTry>();
     }
 
-    static GameObject Place(string name, float x, float y, string tag)
+    static GameObject Place(string name, float x, float y = 0.5f)
     {
-        GameObject o = new GameObject(name) { tag = tag };
+        GameObject o = new GameObject(name) { tag = name };
         o.transform.position = new Vector2(x, y);
         o.AddComponent<SpriteRenderer>();
+        o.AddComponent<AudioSource>();
         return o;
     }
 
     static GameObject Body(string name, float x)
     {
-        GameObject o = Place(name, x, 0.5f, name);
+        GameObject o = Place(name, x);
         o.AddComponent<Rigidbody2D>();
         o.AddComponent<CapsuleCollider2D>();
         o.AddComponent<Animator>();
-        o.AddComponent<AudioSource>();
-        return o;
-    }
-
-    static GameObject Trigger(string name, float x, string tag)
-    {
-        GameObject o = Place(name, x, 0.5f, tag);
-        o.AddComponent<BoxCollider2D>().isTrigger = true;
         return o;
     }
 
@@ -127,12 +120,11 @@ public static class Program
         string status = SceneManager.GetActiveScene().name;
         foreach (Text hud in GameObject.FindObjectsOfType<Text>())
         {
-            status += " | time " + hud.text?.Replace("\n", " try ");
+            status += " | time " + hud.text.Replace("\n", " try ");
         }
         foreach (Player player in GameObject.FindObjectsOfType<Player>())
         {
-            string flag = GameObject.Find("FinishFlag").GetComponent<BoxCollider2D>().enabled ? "open" : "closed";
-            status += $" | player {At(player)} coin {player.coin} flag {flag}";
+            status += $" | player {At(player)} coin {player.coin} flag " + (GameObject.Find("Finish").GetComponent<Collider2D>().enabled ? "open" : "closed");
         }
         foreach (Enemy enemy in GameObject.FindObjectsOfType<Enemy>())
         {

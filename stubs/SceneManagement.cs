@@ -1,14 +1,11 @@
-// Stand-in for Unity's scene manager and UI text: scenes are built by the host's builders, named here.
+// Stand-in for Unity's scene manager and UI text: the host registers a builder for each scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-    }
+    public record struct Scene(string name);
 
     public static class SceneManager
     {

@@ -1,5 +1,6 @@
 // A plain stand-in for the Unity engine, written from what src/ calls: no renderer, no real physics engine.
-// The host builds scenes in SceneManager.builders, holds keys in Input.held and runs frames by Engine.Step.
+// The scripts' Vector3s all lie in the game's plane.
+global using Vector3 = UnityEngine.Vector2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,12 +109,9 @@ public static class Engine
         Time.time += Time.deltaTime;
     }
 
-    static IEnumerable<MonoBehaviour> Live(params GameObject[] objects) =>
-        objects.SelectMany(o => o.components.ToArray()).OfType<MonoBehaviour>().Where(b => b.live);
-
     static void Send(string message, bool once = false)
     {
-        foreach (MonoBehaviour behaviour in Live(GameObject.all.ToArray()).Where(b => !once || done.Add((b, message))))
+        foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.live && (!once || done.Add((b, message)))))
         {
             behaviour.Send(message);
         }
@@ -130,7 +128,7 @@ public static class Engine
             float bottom = own.top - own.size.y;
             body.velocity.y -= 9.81f * Time.deltaTime;
             body.position += body.velocity * Time.deltaTime;
-            // A solid body coming down onto a solid collider that has no body rests on its top.
+            // Comes to rest on a solid collider without a body.
             foreach (Collider2D ground in colliders.Where(c => own.enabled && !own.isTrigger && !c.isTrigger && c.GetComponent<Rigidbody2D>() == null && bottom >= c.top - 0.01f && own.Touches(c, 0)))
             {
                 body.position += new Vector2(0, ground.top - own.top + own.size.y);
@@ -141,21 +139,15 @@ public static class Engine
             from b in colliders.Skip(colliders.IndexOf(a) + 1)
             where (a.GetComponent<Rigidbody2D>() ?? b.GetComponent<Rigidbody2D>()) != null && a.Touches(b, 0.01f)
             select (a, b)).ToList();
-        foreach (var (a, b) in now.Except(touching))
+        foreach (var (a, b) in now.Except(touching).SelectMany(pair => new[] { pair, (pair.Item2, pair.Item1) }))
         {
-            Enter(a, b);
-            Enter(b, a);
+            bool trigger = a.isTrigger || b.isTrigger;
+            foreach (MonoBehaviour behaviour in a.gameObject.components.OfType<MonoBehaviour>().Where(b => b.live).ToArray())
+            {
+                behaviour.Send(trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? b : new Collision2D(b.gameObject));
+            }
         }
         touching = now;
-    }
-
-    static void Enter(Collider2D self, Collider2D other)
-    {
-        bool trigger = self.isTrigger || other.isTrigger;
-        foreach (MonoBehaviour behaviour in Live(self.gameObject))
-        {
-            behaviour.Send(trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? other : new Collision2D { gameObject = other.gameObject });
-        }
     }
 }
 
@@ -178,9 +170,8 @@ public class CapsuleCollider2D : Collider2D
 {
 }
 
-public class Collision2D
+public record Collision2D(GameObject gameObject)
 {
-    public GameObject gameObject;
     public Transform transform => gameObject.transform;
 }
 
@@ -202,21 +193,17 @@ public enum ForceMode2D
     Impulse
 }
 
-public struct RaycastHit2D
-{
-    public Collider2D collider;
-    public float distance;
-}
+public record struct RaycastHit2D(Collider2D collider, float distance);
 
 public static class Physics2D
 {
-    // Straight down, as src/ casts: the nearest top in the mask within distance below origin.
+    // Casts straight down, as src/ does.
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) =>
         (from c in Engine.Colliders()
          let below = origin.y - c.top
          where (layerMask >> c.gameObject.layer & 1) == 1 && Mathf.Abs(c.transform.position.x - origin.x) <= c.size.x / 2 && below >= 0 && below <= distance
          orderby below
-         select new RaycastHit2D { collider = c, distance = below }).FirstOrDefault();
+         select new RaycastHit2D(c, below)).FirstOrDefault();
 }
 
 public static class LayerMask
@@ -268,37 +255,18 @@ public static class Mathf
     public static float Round(float f) => MathF.Round(f);
 }
 
-public struct Vector2
+public record struct Vector2(float x, float y)
 {
-    public float x, y;
-    public static readonly Vector2 right = new(1, 0), up = new(0, 1);
-
-    public Vector2(float x, float y) => (this.x, this.y) = (x, y);
-
+    public static readonly Vector2 right = new(1, 0), up = new(0, 1), down = new(0, -1);
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-    public static implicit operator Vector3(Vector2 v) => new() { x = v.x, y = v.y };
-    public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
 }
 
-public struct Vector3
-{
-    public float x, y;
-    public static readonly Vector3 down = new() { y = -1 };
-}
-
-public struct Color
-{
-    public float r, g, b, a;
-
-    public Color(float r, float g, float b, float a = 1) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
-}
+public record struct Color(float r, float g, float b, float a = 1);
 
 public static class Debug
 {
-    public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-    {
-    }
+    public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 }
 
 public class SpriteRenderer : Component
