@@ -142,7 +142,7 @@ public static class Engine
         foreach (var (a, b) in now.Except(touching).SelectMany(pair => new[] { pair, (pair.Item2, pair.Item1) }))
         {
             bool trigger = a.isTrigger || b.isTrigger;
-            foreach (MonoBehaviour behaviour in a.gameObject.components.OfType<MonoBehaviour>().Where(b => b.live).ToArray())
+            foreach (MonoBehaviour behaviour in a.gameObject.components.OfType<MonoBehaviour>().Where(script => script.live).ToArray())
             {
                 behaviour.Send(trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", trigger ? b : new Collision2D(b.gameObject));
             }
