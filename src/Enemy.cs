@@ -57,7 +57,7 @@ public class Enemy : MonoBehaviour
         // Runs even after being stomped, so a falling enemy is handled below y = -10.
         if (rigid.position.y < -10)
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 

@@ -28,6 +28,8 @@ public class Player : MonoBehaviour
 
     public bool coin;
 
+    bool restart;
+
     private void Awake()
     {
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
@@ -40,6 +42,8 @@ public class Player : MonoBehaviour
 
     private void Update()
     {
+        restart |= Input.GetKeyDown(KeyCode.R);
+
         // Layer 10 means the player was hit, which disables all input until a restart.
         if (this.gameObject.layer != 10)
         {
@@ -147,8 +151,9 @@ public class Player : MonoBehaviour
 
         // R or falling below y = -10 reloads the current stage and counts a try; the fall check is
         // skipped on "End".
-        if(Input.GetKeyDown(KeyCode.R) || (rigid.transform.position.y < -10 && SceneManager.GetActiveScene().name != "End"))
+        if(restart || (rigid.transform.position.y < -10 && SceneManager.GetActiveScene().name != "End"))
         {
+            restart = false;
             gameManager.Try += 1;
             SceneManager.LoadScene("Scene0" + stage);
         }

@@ -113,7 +113,7 @@ public class GameTests
     }
 
     [Fact]
-    public void EnemyWalksThinksTurnsAtLedgesAndLosesItsScriptWhenFallen()
+    public void EnemyWalksThinksTurnsAtLedgesAndIsRemovedWhenFallen()
     {
         Begin("Scene00");
         Enemy enemy = Get<Enemy>("Enemy");
@@ -130,7 +130,7 @@ public class GameTests
         Assert.Equal(-1, enemy.NextMove);
         Put("Enemy", 30, 0.5f);
         Run(80);
-        Assert.Null(enemy.GetComponent<Enemy>());
+        Assert.Null(GameObject.Find("Enemy"));
     }
 
     [Fact]
