@@ -71,7 +71,7 @@ public static class Program
         new GameObject("GameManager").AddComponent<GameManager>();
         Place("SoundManager", 0).AddComponent<SoundManager>();
         GameObject floor = Place(stage == 1 ? "icefloor" : "floor", 6.5f, -0.5f);
-        floor.layer = 8;
+        floor.layer = LayerMask.layers["platform"];
         floor.AddComponent<BoxCollider2D>().size = new Vector2(19, 1);
         Player player = Body("Player", 0).AddComponent<Player>();
         player.stage = stage;
